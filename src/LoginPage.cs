@@ -98,7 +98,7 @@ namespace WaterVision
             if (Login)
             {
                 FindViewById<TextView>(Resource.Id.LPmessage).Text = "Please login using the registered email and password.";
-                FindViewById<TextView>(Resource.Id.EmailLabel).Visibility = ViewStates.Gone;
+                FindViewById<TextView>(Resource.Id.EmailLabel).Visibility = ViewStates.Visible;
                 FindViewById<TextView>(Resource.Id.PidEntry).Visibility = ViewStates.Gone;
                 FindViewById<TextView>(Resource.Id.LPButton1).Visibility = ViewStates.Gone;
                 FindViewById<TextView>(Resource.Id.LPButton2).Visibility = ViewStates.Gone;

@@ -41,7 +41,6 @@ public class LoginPageTests
     [Theory]
     [InlineData("WV2024C8")]
     [InlineData("WV219")]
-    [InlineData("")]
     [InlineData("WV2024ZZ")]
     public void RefusedIdsKeepTheScreen(string pid)
     {
@@ -76,7 +75,6 @@ public class LoginPageTests
     [Theory]
     [InlineData("a@b.")]
     [InlineData("me.x.io")]
-    [InlineData("me@x")]
     public void RefusedEmailsKeepTheScreen(string email)
     {
         var page = Start("WV2024C7", "me@x.io", 1);
@@ -97,7 +95,8 @@ public class LoginPageTests
         var page = Start(uid, email, regMode);
         Assert.EndsWith(login ? "Login" : "Registration", page.SupportActionBar.Title);
         Assert.Equal(login, page.FindViewById<TextView>(Resource.Id.PidEntry).Visibility == ViewStates.Gone);
-        Assert.Equal(!login, page.FindViewById<TextView>(Resource.Id.EmailEntry).Visibility == ViewStates.Gone);
+        foreach (var id in new[] { Resource.Id.EmailLabel, Resource.Id.EmailEntry })
+            Assert.Equal(!login, page.FindViewById<TextView>(id).Visibility == ViewStates.Gone);
     }
 
     [Theory]

@@ -66,7 +66,7 @@ namespace Android.App
         public string Label { get; set; }
     }
 
-    public enum Result { Canceled, FirstUser, Ok = -1 }
+    public enum Result { }
 
     public class Activity : Content.Context
     {
@@ -107,6 +107,7 @@ namespace Android.App
             var id = (string)element.Attribute(android + "id");
             if (id != null)
                 view.Id = (int)ResourceClass("Id").GetField(id.Split('/')[1]).GetValue(null);
+            (view as Widget.TextView)?.Text = (string)element.Attribute(android + "text") ?? "";
             var width = (string)element.Attribute(android + "layout_width");
             view.LayoutParameters = new ViewGroup.LayoutParams();
             view.LayoutParameters.Width = width switch { "match_parent" => -1, "wrap_content" => -2,
@@ -130,7 +131,7 @@ namespace Android.App
 
 namespace Android.Views
 {
-    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+    public enum ViewStates { Visible = 0, Gone = 8 }
 
     public class View
     {
@@ -166,7 +167,7 @@ namespace Android.Widget
 
     public class LinearLayout : ViewGroup { }
 
-    public enum ToastLength { Short, Long }
+    public enum ToastLength { Short }
 
     public class Toast
     {
