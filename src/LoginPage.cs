@@ -17,8 +17,7 @@ namespace WaterVision
 
         int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / Resources.DisplayMetrics.Density);
         }
 
         class Checksum
